@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GameManager2 : MonoBehaviour
+{
+    public int BoostHorizontal;
+    public int BoostVertical;
+    public int BoostBom;
+    public int BoostColor;
+    public int Hammer;
+    public GameObject ShopItem;
+    public GameObject blackitem;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class Loading : MonoBehaviour
+{
+    public static int scenenumber;
+
+    void Start()
+    {
+        SceneManager.LoadScene(scenenumber);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class OwlAnimation : CageAnimal
+{
+    public void OwlFlying()
+    {
+        Leave("fly", Vector3.up);
+    }
+}

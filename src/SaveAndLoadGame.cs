@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SaveAndLoadGame
+{
+    public static void SaveGameData()
+    {
+        PlayerPrefs.Save();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SquirrelAnimation : CageAnimal
+{
+    public void SquirrelEscape()
+    {
+        Leave("escape", Vector3.left);
+    }
+}
