@@ -22,6 +22,7 @@ public class ListJsonData
 public class JsonParse : MonoBehaviour
 {
 	public bool home;
+	public string url = "http://moregames.example/list/games.txt";
 	private ListJsonData listdata;
     public Button othergame;
 	Sprite sprite;
@@ -75,7 +76,6 @@ public class JsonParse : MonoBehaviour
 	{
 		if (home)
 		{
-            string url = "http://moregames.example/list/games.txt";
 
             WWW www = new WWW(url);
 
