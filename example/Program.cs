@@ -11,6 +11,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 Host.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
+Console.WriteLine(Host.Legend);
 Console.WriteLine(Host.Screen());
 string line;
 while (!Host.Quit && (line = Console.ReadLine()) != null)
@@ -163,7 +164,6 @@ public static partial class Host
         if (g != null && g.Grid != null)
         {
             var cages = live.Select(o => o.GetComponent<CageBlock>()).Where(c => c != null).SelectMany(c => c.ListmyXY).ToList();
-            sb.AppendLine(Legend);
             for (int y = g.GridHeight - 1; y >= 0; y--)
                 sb.AppendLine(string.Join(" ", Enumerable.Range(0, g.GridWidth).Select(x => Cell(g, x, y, cages.Any(c => c.X == x && c.Y == y)))));
         }

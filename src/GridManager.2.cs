@@ -478,6 +478,7 @@ public partial class GridManager : MonoBehaviour
 
     private void CheckAfterMoveDone()
     {
+        if (this.ClearLines(this.FindLines(), null, null)) return;
         bool flag = this.pos_special_x != -1 && this.Grid[this.pos_special_x, this.pos_special_y].TileType >= 0 && this.Grid[this.pos_special_x, this.pos_special_y].TileType <= 6 && this.Grid[this.pos_special_x, this.pos_special_y].special == Special.None;
         if (flag)
         {

@@ -258,6 +258,23 @@ public class PlayerInput : MonoBehaviour
         {
             SelectTileToBoost();
         }
+        else if (Input.GetMouseButtonDown(0) && Time.timeScale == 1 && !GameManager.is_move_down && !GameManager.isadding && !LevelManager.endlevel)
+        {
+            if (activeTile == null)
+            {
+                SelectTile();
+            }
+            else
+            {
+                AttemptMove();
+            }
+        }
+        else if (activeTile == null && !showsuggest && !GameManager.is_move_down && (timetosuggest -= Time.deltaTime) <= 0 && gridManager.SuggestMatched() != null)
+        {
+            listtilesuggest = gridManager.SuggestMatched();
+            ShowSuggest(listtilesuggest);
+            showsuggest = true;
+        }
     }
 
     void ShowSuggest(List<GridManager.XY> listxy)

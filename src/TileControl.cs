@@ -90,6 +90,10 @@ public class TileControl : MonoBehaviour
         {
             ChildSpriterenderer.sprite = _vertical;
         }
+        else if (_special == GridManager.Special.Explosive)
+        {
+            ChildSpriterenderer.sprite = _explosive;
+        }
         else if (_special == GridManager.Special.CrossLeft)
         {
             ChildSpriterenderer.sprite = _CrossLeft;
