@@ -23,9 +23,9 @@ while (!Host.Quit && (line = Console.ReadLine()) != null)
 
 public static partial class Host
 {
-    public const string Legend = "legend: 0-5 jewel, F fruit, C colour tile, . empty, # no cell, B jewel block, G cage; after a tile: "
-        + "H horizontal, V vertical, E explosive, C colour, L cross-left, R cross-right, X row+column, Y both diagonals, "
-        + "Z row+column+diagonals, * hinted";
+    public const string Legend = "legend: 0-5 jewel, F fruit, C colour tile, . empty, # no cell, B jewel block (its jewel after it), "
+        + "G cage; after a tile: H horizontal, V vertical, E explosive, C colour, L cross-left, R cross-right, X row+column, "
+        + "Y both diagonals, Z row+column+diagonals, * hinted";
     static bool quit;
     public static bool Quit => quit || Engine.QuitRequested;
 
@@ -178,7 +178,7 @@ public static partial class Host
     {
         var t = g.Grid[x, y];
         if (t == null || t.TileType < -1)
-            return g.MapJewelBlock != null && g.MapJewelBlock[x, y] >= 0 ? "B" : cage && g.MapLevel[x, y] == 0 ? "G" : "#";
+            return g.MapJewelBlock != null && g.MapJewelBlock[x, y] >= 0 ? "B" + g.MapJewelBlock[x, y] : cage && g.MapLevel[x, y] == 0 ? "G" : "#";
         if (t.TileType == -1) return ".";
         string s = t.TileType == 50 ? "F" : t.TileType == 10 ? "C" : t.TileType.ToString();
         if (t.special != GridManager.Special.None && !(s == "C" && t.special == GridManager.Special.Color))

@@ -219,7 +219,8 @@ public static partial class Host
             lm.optiontxt[i] = Tx("optiontxt" + i, lm.option[i]);
         }
         lm.allrequireimage = Sp(13);
-        lm.complete = lm.uncomplete = S;
+        lm.complete = S;
+        lm.uncomplete = S;
         lm.special_fruits = Sp(4);
         lm._gridmanager = grid;
         lm.blackoverlay = Go("blackoverlay", ui, false);
