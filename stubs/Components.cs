@@ -14,7 +14,6 @@ namespace UnityEngine
     // Orthographic only, looking along +z; the camera's rotation is not taken into account.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -179,7 +178,6 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Set(name, value ? 1 : 0);
         public void SetInteger(string name, int value) => Set(name, value);
-        public void SetTrigger(string name) => Set(name, 1);
         public bool GetBool(string name) => GetInteger(name) != 0;
         public int GetInteger(string name) => values.TryGetValue(name, out var v) ? v : 0;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
