@@ -142,14 +142,16 @@ public static partial class Host
         }
     }
 
-    // The screen: the scene, the active menus, the texts, the map's levels or the board.
+    // The screen: the scene, the active menus and off switches, the texts, loaded images, the map's levels or the board.
     public static string Screen()
     {
         var sb = new StringBuilder();
         var live = Engine.Objects.Where(o => o != null && o.activeInHierarchy).ToList();
         sb.AppendLine("scene " + Application.loadedLevel + (Time.timeScale == 0 ? " (paused)" : ""));
-        sb.AppendLine(("menus: " + string.Join(" ", live.Select(o => o.name).Where(n => n.StartsWith("menu", StringComparison.OrdinalIgnoreCase) || n.StartsWith("giftbox") || n == "FlyBonusScore"))).TrimEnd());
+        sb.AppendLine(("menus: " + string.Join(" ", live.Select(o => o.name).Where(n => n.StartsWith("menu", StringComparison.OrdinalIgnoreCase) || n.StartsWith("giftbox") || n.StartsWith("off_") || n == "FlyBonusScore"))).TrimEnd());
         sb.AppendLine(("texts: " + string.Join(" | ", live.Select(o => o.GetComponent<Text>()).Where(t => t != null && !string.IsNullOrEmpty(t.text)).Select(t => t.gameObject.name + "=" + t.text))).TrimEnd());
+        var images = live.Select(o => o.GetComponent<Image>()).Where(i => i != null && i.sprite != null && i.sprite.texture.width > 1).Select(i => i.gameObject.name + " " + i.sprite.texture.width + "x" + i.sprite.texture.height).ToList();
+        if (images.Count > 0) sb.AppendLine("images: " + string.Join(" | ", images));
         var levels = live.Select(o => o.GetComponent<PlayerSelect>()).Where(p => p != null).OrderBy(p => p.level).ToList();
         if (levels.Count > 0)
         {

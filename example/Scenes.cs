@@ -126,8 +126,8 @@ public static partial class Host
         b.install_button = Go("install_button", b.menuMoreGame, false);
         b.DialogPuchaser = Menu("menuDialogPuchaser");
         b.menuNextLevel = nextlevel;
-        b.off_music = Go("off_music", b.menuPause, false);
-        b.off_sound = Go("off_sound", b.menuPause, false);
+        b.off_music = Go("off_music", home ? null : b.menuPause, false);
+        b.off_sound = Go("off_sound", home ? null : b.menuPause, false);
         b.rankfree = Go("rankfree", b.menuRank);
         b.rankmarathon = Go("rankmarathon", b.menuRank, false);
         b.tabfree = Btn("tabfree", b.menuRank);

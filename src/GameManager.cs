@@ -89,6 +89,7 @@ public class GameManager : MonoBehaviour
 				}
 
 				MenuGameOver.SetActive (true);
+				startcountdown = false;
 				if (PlayerPrefs.GetInt ("removeads") == 0) {
 					adMobObject.GetComponent<AdsMobManager> ().ShowInterstitial ();
 				
