@@ -1,20 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class BlockTests
 {
-    // Opens level N from its file, closes the gift box and starts play.
-    internal static LevelManager Open(int level, int seed = 1)
-    {
-        GridManager.LEVEL_SELECTED = level;
-        Play.Start(4, seed);
-        Host.Run("press CloseStartReward");
-        Host.Run("wait 1");
-        Host.Run("press ButtonclickEvent startplay");
-        return Play.Find<LevelManager>();
-    }
-
     [Theory]
     [InlineData(2, 0, 90, new[] { 0 }, new[] { 8 })]
     [InlineData(5, 30, 0, new[] { 9, 12 }, new[] { 2, 1 })]

@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class LevelFlowTests
 {
@@ -11,7 +12,7 @@ public class LevelFlowTests
     public void CompletingALevelSavesItsStarsAndTheMapUnlocksTheNextWithTheArrowOnIt()
     {
         MapManager.unlocknewlevel = false;
-        var lm = BlockTests.Open(1);
+        var lm = Open(1);
         lm.Jewel1Countdown = 3;
         lm.MovesCountDown = 1;
         lm.Score = 390;
@@ -40,7 +41,7 @@ public class LevelFlowTests
     [Fact]
     public void OutOfMovesOffersFreeMovesOnceThenFailsWithEachRequirementsStatus()
     {
-        var lm = BlockTests.Open(5);
+        var lm = Open(5);
         lm.MovesCountDown = 1;
         lm.AnimalCountdown = 0;
         Play.Board("01234501", "23450123", "45012345", "01234501", "23450120", "45012005", "01GGG501", "23GGG123", "45GGG345");
@@ -92,7 +93,7 @@ public class LevelFlowTests
     [InlineData(true, 0, true, 10, 4, "menuRewardvideo", "Free +3 moves", 0)]
     public void CheckLevelStatusCompletesOnceWithABonusOrOffersAReward(bool moveLimit, int moves, bool timeLimit, int seconds, int left, string menu, string reward, int bonus)
     {
-        var lm = BlockTests.Open(1);
+        var lm = Open(1);
         Host.Run("tap 0 0");
         var tile = Play.Find<GridManager>().Grid[0, 0].GO.GetComponentInChildren<SpriteRenderer>();
         lm.TimesCountDown = seconds;
@@ -112,7 +113,7 @@ public class LevelFlowTests
     [Fact]
     public void ReplayOnTheCompleteMenuReplaysTheLevelJustWon()
     {
-        var lm = BlockTests.Open(1);
+        var lm = Open(1);
         (lm.Jewel1Countdown, lm.MovesCountDown) = (0, 0);
         lm.CheckLevelStatus();
         Assert.Equal(2, GridManager.LEVEL_SELECTED);

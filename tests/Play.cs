@@ -36,4 +36,31 @@ static class Play
                 g.Grid[x, y] = new GridManager.Tile(t, go, tc, GridManager.Special.None, false);
             }
     }
+
+    // Opens level N from its file, closes the gift box and starts play.
+    public static LevelManager Open(int level, int seed = 1)
+    {
+        GridManager.LEVEL_SELECTED = level;
+        Start(4, seed);
+        Host.Run("press CloseStartReward");
+        Host.Run("wait 1");
+        Host.Run("press ButtonclickEvent startplay");
+        return Find<LevelManager>();
+    }
+
+    // Level 1 after its start menu, on a board with no line and no move: type (x + 2y) % 6, then each "xyt" in
+    // `cells` puts jewel t at x,y.
+    public static GridManager Level(string cells = "")
+    {
+        Open(1);
+        var t = new char[9, 8];
+        for (int y = 0; y < 9; y++) for (int x = 0; x < 8; x++) t[y, x] = (char)('0' + (x + 2 * y) % 6);
+        foreach (var c in cells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)) t[c[1] - '0', c[0] - '0'] = c[2];
+        Board(Enumerable.Range(0, 9).Select(r => new string(Enumerable.Range(0, 8).Select(x => t[8 - r, x]).ToArray())).ToArray());
+        return Find<GridManager>();
+    }
+
+    // The screen's cell x,y; the count of the board's tiles.
+    public static string Cell(string screen, int x, int y) => screen.Split('\n')[^(y + 1)].Split(' ')[x];
+    public static int Tiles(GridManager g) => Enumerable.Range(0, 72).Count(i => g.Grid[i % 8, i / 8].TileType >= 0);
 }

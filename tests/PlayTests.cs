@@ -1,29 +1,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // Issue 3: playing a level by taps (level 1: 20 moves, 10 jewels of type 0 required).
 public class PlayTests
 {
-    // Level 1 after its start menu, on a board with no line and no move: type (x + 2y) % 6, then each "xyt" in
-    // `cells` puts jewel t at x,y.
-    static GridManager Level(string cells = "")
-    {
-        GridManager.LEVEL_SELECTED = 1;
-        Play.Start(4);
-        Host.Run("press CloseStartReward");
-        Host.Run("wait 1");
-        Host.Run("press ButtonclickEvent startplay");
-        var t = new char[9, 8];
-        for (int y = 0; y < 9; y++) for (int x = 0; x < 8; x++) t[y, x] = (char)('0' + (x + 2 * y) % 6);
-        foreach (var c in cells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)) t[c[1] - '0', c[0] - '0'] = c[2];
-        Play.Board(Enumerable.Range(0, 9).Select(r => new string(Enumerable.Range(0, 8).Select(x => t[8 - r, x]).ToArray())).ToArray());
-        return Play.Find<GridManager>();
-    }
-
-    static string Cell(string screen, int x, int y) => screen.Split('\n')[^(y + 1)].Split(' ')[x];
-    static int Tiles(GridManager g) => Enumerable.Range(0, 72).Count(i => g.Grid[i % 8, i / 8].TileType >= 0);
-
     [Fact]
     public void HintedMoveIsPlayedByTwoTaps()
     {

@@ -1,26 +1,11 @@
 using System.Linq;
 using Xunit;
+using static Play;
 using static GridManager.Special;
 
 // Issue 4: special tiles firing, the combos, the boosters, the hammer and the gift box (level 1).
 public class SpecialTests
 {
-    // Level 1 after its start menu, on a board with no line and no move: type (x + 2y) % 6, then each "xyt" in
-    // `cells` puts jewel t at x,y.
-    static GridManager Level(string cells = "")
-    {
-        GridManager.LEVEL_SELECTED = 1;
-        Play.Start(4);
-        Host.Run("press CloseStartReward");
-        Host.Run("wait 1");
-        Host.Run("press ButtonclickEvent startplay");
-        var t = new char[9, 8];
-        for (int y = 0; y < 9; y++) for (int x = 0; x < 8; x++) t[y, x] = (char)('0' + (x + 2 * y) % 6);
-        foreach (var c in cells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)) t[c[1] - '0', c[0] - '0'] = c[2];
-        Play.Board(Enumerable.Range(0, 9).Select(r => new string(Enumerable.Range(0, 8).Select(x => t[8 - r, x]).ToArray())).ToArray());
-        return Play.Find<GridManager>();
-    }
-
     // Makes the tile at x,y special, as a booster does (a colour tile is of type 10).
     static void Set(GridManager g, int x, int y, GridManager.Special s)
     {
@@ -38,8 +23,6 @@ public class SpecialTests
         return (lm.Score - before) / 10;
     }
 
-    static string Cell(string screen, int x, int y) => screen.Split('\n')[^(y + 1)].Split(' ')[x];
-    static int Tiles(GridManager g) => Enumerable.Range(0, 72).Count(i => g.Grid[i % 8, i / 8].TileType >= 0);
 
     // The move 2,5 down makes 0 0 0 along row 4; the special sits in the line at 3,4 (and a second one at 6,4).
     [Theory]
