@@ -1,5 +1,5 @@
 // Stands in for code from outside the project: DragonBones' UnityArmatureComponent, the ad
-// scripts (no ad is ever loaded or shown), SimplePool, and the Android device that
+// scripts (no ad is ever loaded or shown, so no rewarded video ever pays out), SimplePool, and the Android device that
 // AndroidJavaClass/AndroidJavaObject ask (only the calls of JsonParse.IsAppInstalled).
 using System;
 using System.Collections.Generic;
