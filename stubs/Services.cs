@@ -118,7 +118,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             task = url.StartsWith("file://") ? Task.FromResult(Read(url.Substring(7))) : Get(url);
         }
 
@@ -140,8 +139,6 @@ namespace UnityEngine
         }
 
         internal bool Finish() { task.Wait(); return true; }
-        public string url { get; }
-        public bool isDone => task.IsCompleted;
         public string error => task.Result.error;
         public byte[] bytes => task.Result.bytes ?? new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
