@@ -583,6 +583,10 @@ public partial class GridManager : MonoBehaviour {
 			Grid[b.X,b.Y] = tile;
 			Grid[a.X,a.Y].TileControl.MoveBack(a);
 			Grid[b.X,b.Y].TileControl.MoveBack(b);
+			while(GameManager.is_move_down){
+				yield return null;
+			}
+			_levelmanager.CheckLevelStatus();
 			yield break;
 		}
 		if(_levelmanager.limitmove){

@@ -111,6 +111,25 @@ public class LevelFlowTests
     }
 
     [Fact]
+    public void TimeRunningOutWhileASwapSlidesBackOpensTheRewardMenuOnceTheTilesAreBack()
+    {
+        var g = Level(level: 2); // 90 seconds
+        var lm = Play.Find<LevelManager>();
+        lm.TimesCountDown = 2;
+        while (lm.TimesCountDown > 1) Host.Run("wait 0.02");
+        Host.Run("wait 0.8");
+        Host.Run("tap 5 5");
+        Host.Run("tap 5 6"); // no line: both tiles slide back, and the last second ticks meanwhile
+        Assert.DoesNotContain("menuRewardvideo", Host.Run("wait 0.2"));
+        Assert.Equal(0, lm.TimesCountDown);
+        var screen = Host.Run("wait 1");
+        Assert.Contains("menus: menuRewardvideo", screen);
+        Assert.Contains("RewardText=Free +20 seconds", screen);
+        Assert.Equal(new GridManager.XY(5, 6), g.Grid[5, 6].TileControl.MyXY);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ReplayOnTheCompleteMenuReplaysTheLevelJustWon()
     {
         var lm = Open(1);

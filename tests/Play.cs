@@ -48,11 +48,11 @@ static class Play
         return Find<LevelManager>();
     }
 
-    // Level 1 after its start menu, on a board with no line and no move: type (x + 2y) % 6, then each "xyt" in
-    // `cells` puts jewel t at x,y.
-    public static GridManager Level(string cells = "")
+    // Level 1 (or that level) after its start menu, on a board with no line and no move: type (x + 2y) % 6, then each
+    // "xyt" in `cells` puts jewel t at x,y.
+    public static GridManager Level(string cells = "", int level = 1)
     {
-        Open(1);
+        Open(level);
         var t = new char[9, 8];
         for (int y = 0; y < 9; y++) for (int x = 0; x < 8; x++) t[y, x] = (char)('0' + (x + 2 * y) % 6);
         foreach (var c in cells.Split(' ', System.StringSplitOptions.RemoveEmptyEntries)) t[c[1] - '0', c[0] - '0'] = c[2];
