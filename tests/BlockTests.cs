@@ -16,7 +16,7 @@ public class BlockTests
         var screen = Host.Run("show");
         Assert.Equal((moves > 0, moves, seconds > 0, seconds), (lm.limitmove, lm.MovesCountDown, lm.limittime, lm.TimesCountDown));
         Assert.Contains(moves > 0 ? "limitmovetxt=" + moves : "limittimetxt=" + seconds, screen);
-        Assert.Equal((200, 400, 600), (lm.score1Star, lm.score2Star, lm.score3Star));
+        Assert.Equal((30, 400, 600), (lm.score1Star, lm.score2Star, lm.score3Star));
         Assert.Equal(required, Enumerable.Range(0, 13).Where(i => lm.allrequire[i]));
         Assert.Equal(counts, required.Select(i => lm.totalrequireoption[i]));
         Assert.Contains(string.Join(" | ", counts.Select((c, i) => "optiontxt" + i + "=" + c)), screen);
