@@ -9,4 +9,11 @@ public class GameManager2 : MonoBehaviour
     public int Hammer;
     public GameObject ShopItem;
     public GameObject blackitem;
+
+    public void CloseShop()
+    {
+        ShopItem.SetActive(false);
+        blackitem.SetActive(false);
+        GameManager.isadding = false;
+    }
 }

@@ -65,6 +65,7 @@ public class PlayerInput : MonoBehaviour
 
     IEnumerator HammerHit(int  x,int y)
     {
+        GameManager.is_move_down = true;
         is_selected = false;
         HammerAnimation.SetActive(true);
         HammerAnimation.transform.position = new Vector3(x- GridManager.Fixcenter_x,y- GridManager.Fixcenter_y);

@@ -112,6 +112,39 @@ public class SpecialTests
     }
 
     [Fact]
+    public void ShopOpenedAtACountOfZeroClosesAndTheNextMovePlays()
+    {
+        Level("340");
+        var lm = Play.Find<LevelManager>();
+        var g2 = Play.Find<GameManager2>();
+        g2.Hammer = 0;
+        Assert.Contains("menuShopItem", Host.Run("press ClickBoostEvent 5"));
+        var screen = Host.Run("press CloseShop");
+        Assert.DoesNotContain("menuShopItem", screen);
+        Assert.False(g2.blackitem.activeSelf);
+        Host.Run("tap 2 5");
+        Host.Run("tap 2 4");
+        Host.Run("wait 3");
+        Assert.Equal(19, lm.MovesCountDown);
+        Assert.Empty(UnityEngine.Engine.Errors);
+    }
+
+    [Fact]
+    public void SwapTappedDuringTheHammersSwingLeavesTheBoardWhole()
+    {
+        var g = Level("340");
+        Host.Run("press ClickBoostEvent 5");
+        Host.Run("tap 2 2");
+        Host.Run("tap 2 5");
+        Host.Run("tap 2 4"); // the move in the hammer's column, before it lands
+        Host.Run("wait 4");
+        Assert.Equal(72, Tiles(g));
+        Assert.All(Enumerable.Range(0, 72), i => Assert.Equal(new GridManager.XY(i % 8, i / 8), g.Grid[i % 8, i / 8].TileControl.MyXY));
+        Assert.False(g.CheckCreateMatched());
+        Assert.Empty(UnityEngine.Engine.Errors);
+    }
+
+    [Fact]
     public void HammerHitsTheJewelBlock()
     {
         GridManager.LEVEL_SELECTED = 4; // jewel blocks of hardness 2 at 1,3 2,3 5,3 6,3; 4 required
