@@ -811,14 +811,11 @@ public partial class GridManager : MonoBehaviour {
 
 	public void SetSpriteDiamond(Tile tile, Special special){
 		tile.TileControl.SetSpriteSpecial(special);
-		if(special == Special.Color){
-			tile.GO.GetComponentInChildren<SpriteRenderer>().sprite = tile.TileControl._color;
-		}
 	}
 
 	public void SetColorEffect(GameObject effect, int tileType, float alpha){
 		SpriteRenderer sr = effect.GetComponentInChildren<SpriteRenderer>();
-		if(sr != null && tileType >= 0 && tileType < jewelcolors.Length){
+		if(tileType >= 0 && tileType < jewelcolors.Length){
 			sr.color = new Color(jewelcolors[tileType].r, jewelcolors[tileType].g, jewelcolors[tileType].b, alpha);
 		}
 	}

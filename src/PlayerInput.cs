@@ -270,9 +270,8 @@ public class PlayerInput : MonoBehaviour
                 AttemptMove();
             }
         }
-        else if (activeTile == null && !showsuggest && !GameManager.is_move_down && (timetosuggest -= Time.deltaTime) <= 0 && gridManager.SuggestMatched() != null)
+        else if (activeTile == null && !showsuggest && !GameManager.is_move_down && (timetosuggest -= Time.deltaTime) <= 0 && (listtilesuggest = gridManager.SuggestMatched()) != null)
         {
-            listtilesuggest = gridManager.SuggestMatched();
             ShowSuggest(listtilesuggest);
             showsuggest = true;
         }
