@@ -130,6 +130,33 @@ public class LevelFlowTests
     }
 
     [Fact]
+    public void LevelMenusPauseResumeCloseTheirDialogsAndGoBackToTheMap()
+    {
+        Level("340");
+        var lm = Play.Find<LevelManager>();
+        Host.Run("wait 1");
+        var screen = Host.Run("press ButtonclickEvent pause");
+        Assert.StartsWith("scene 4 (paused)\nmenus: menuPause", screen);
+        Assert.Equal(0, Time.timeScale);
+        Assert.DoesNotContain("menuPause", Host.Run("press ButtonclickEvent continues"));
+        Assert.Equal(1, Time.timeScale);
+        foreach (var (open, close, menu) in new[] { ("quit", "cancerquit", "menuQuit"), ("restart", "cancerrestart", "menuRestart") })
+        {
+            Assert.StartsWith("scene 4 (paused)\nmenus: menuPause", Host.Run("key escape"));
+            Assert.StartsWith("scene 4\nmenus: " + menu, Host.Run("press ButtonclickEvent " + open));
+            Host.Run("press ButtonclickEvent " + close);
+            Assert.DoesNotContain(menu, Host.Run("wait 1"));
+        }
+        Host.Run("tap 2 5");
+        Host.Run("tap 2 4");
+        Host.Run("wait 3");
+        Assert.Equal(19, lm.MovesCountDown);
+        Host.Run("press ButtonclickEvent back");
+        Assert.StartsWith("scene 2", Host.Run("wait 2"));
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
     public void ReplayOnTheCompleteMenuReplaysTheLevelJustWon()
     {
         var lm = Open(1);
