@@ -113,8 +113,8 @@ public static partial class Host
     }
 
     static readonly Vector2 Center = new Vector2(360, 640);
-    static Touch T(TouchPhase phase, Vector2 position, Vector2 delta, int finger = 0) =>
-        new Touch { phase = phase, position = position, deltaPosition = delta, deltaTime = 1 / 60f, fingerId = finger };
+    static Touch T(TouchPhase phase, Vector2 position, Vector2 delta) =>
+        new Touch { phase = phase, position = position, deltaPosition = delta, deltaTime = 1 / 60f };
 
     static void Drag(float dx, float dy)
     {
@@ -137,7 +137,7 @@ public static partial class Host
         {
             var phase = i == 0 ? TouchPhase.Began : i == 11 ? TouchPhase.Ended : TouchPhase.Moved;
             var o = new Vector2(100, 0) + d * Math.Min(i, 10);
-            Input.Touches(T(phase, Center - o, -d), T(phase, Center + o, d, 1));
+            Input.Touches(T(phase, Center - o, -d), T(phase, Center + o, d));
             Engine.Frame();
         }
     }

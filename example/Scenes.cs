@@ -73,7 +73,7 @@ public static partial class Host
         p.layer = 8;
         var tc = p.AddComponent<TileControl>();
         tc.child = Child(p, "sprite").transform;
-        tc._horizontal = tc._vertical = tc._explosive = tc._color = tc._nomal = tc._surround = tc._CrossRight = tc._CrossLeft = tc._CrossLR = tc._HorVer = tc._LeftRightHorVer = S;
+        tc._horizontal = tc._vertical = tc._explosive = tc._color = tc._nomal = tc._CrossRight = tc._CrossLeft = tc._CrossLR = tc._HorVer = tc._LeftRightHorVer = S;
         return p;
     }
 
@@ -242,7 +242,6 @@ public static partial class Host
         lm.pausebutton = Btn("pausebutton", ui);
 
         input.Tiles = 1 << 8;
-        input.click_sound = go.AddComponent<AudioSource>();
         input.horizontal_button = Go("horizontal_button", ui);
         input.vertical_button = Go("vertical_button", ui);
         input.bom_button = Go("bom_button", ui);

@@ -53,7 +53,7 @@ namespace UnityEngine
     {
         // The enabled collider on a live active object of a layer in the mask that holds the point where
         // the ray meets the object's z plane; the nearest along the ray wins.
-        public static RaycastHit2D GetRayIntersection(Ray ray, float distance = float.PositiveInfinity, int layerMask = -5)
+        public static RaycastHit2D GetRayIntersection(Ray ray, float distance, int layerMask)
         {
             var best = new RaycastHit2D();
             float bestT = float.PositiveInfinity;
@@ -77,8 +77,7 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public Vector2 offset;
-        public virtual Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.zero);
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
         internal virtual bool Holds(Vector2 p) => false;
     }
 
@@ -90,7 +89,7 @@ namespace UnityEngine
             get
             {
                 var s = transform.lossyScale;
-                return new Bounds(transform.TransformPoint(offset), new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
+                return new Bounds(transform.position, new Vector3(Math.Abs(size.x * s.x), Math.Abs(size.y * s.y), 0));
             }
         }
         internal override bool Holds(Vector2 p)
@@ -102,10 +101,10 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D
     {
-        public float radius = 0.5f;
+        public float radius => 0.5f;
         float WorldRadius => radius * Math.Max(Math.Abs(transform.lossyScale.x), Math.Abs(transform.lossyScale.y));
-        public override Bounds bounds => new Bounds(transform.TransformPoint(offset), new Vector3(2 * WorldRadius, 2 * WorldRadius, 0));
-        internal override bool Holds(Vector2 p) => Vector2.Distance(p, transform.TransformPoint(offset)) <= WorldRadius;
+        public override Bounds bounds => new Bounds(transform.position, new Vector3(2 * WorldRadius, 2 * WorldRadius, 0));
+        internal override bool Holds(Vector2 p) => Vector2.Distance(p, transform.position) <= WorldRadius;
     }
 
     public class Renderer : Component
@@ -134,9 +133,8 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
         Sprite() { }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect, name = "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = "" };
     }
 
     public class TextAsset : Object
@@ -155,7 +153,7 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    // Keeps its parameters and the state played. Its clips are scene data that the host attaches
+    // Keeps its parameters; Play does nothing. Its clips are scene data that the host attaches
     // with AddClip: after a clip's length of scaled time, an animation event and/or hiding the object.
     public class Animator : Behaviour
     {
@@ -169,8 +167,6 @@ namespace UnityEngine
 
         List<Clip> clips = new List<Clip>();
         [NonSerialized] Dictionary<string, int> values = new Dictionary<string, int>();
-        [NonSerialized] string state;
-        public string CurrentState => state;
 
         // parameter == null: the clip runs each time the object becomes active.
         public void AddClip(string parameter, int value, float length, string message = null, bool hide = false) =>
@@ -180,7 +176,7 @@ namespace UnityEngine
         public void SetInteger(string name, int value) => Set(name, value);
         public bool GetBool(string name) => GetInteger(name) != 0;
         public int GetInteger(string name) => values.TryGetValue(name, out var v) ? v : 0;
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { }
 
         void Set(string name, int value)
         {

@@ -137,7 +137,7 @@ namespace UnityEngine
             catch (Exception e) { Report(e); }
         }
 
-        internal static void SendMessage(GameObject g, string name, object value)
+        internal static void SendMessage(GameObject g, string name)
         {
             if (!Effective(g)) return;
             bool found = false;
@@ -145,7 +145,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && Method(b.GetType(), name, true) is MethodInfo m)
                 {
                     found = true;
-                    try { m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new[] { value } : null, null); }
+                    try { m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 1 ? new object[] { null } : null, null); }
                     catch (Exception e) { Report(e); }
                 }
             if (!found) Report("SendMessage " + name + " has no receiver on " + g.name + "!");
@@ -271,11 +271,11 @@ namespace UnityEngine
                     if (Serialized(f)) f.SetValue(dst, Copy(f.GetValue(src), map));
         }
 
-        // The engine's own components keep all their state; a game script's public fields and its
-        // [SerializeField] ones are copied (not static, not [NonSerialized], not readonly).
+        // The engine's own components keep all their state; a game script's public fields are copied
+        // (not static, not [NonSerialized], not readonly).
         static bool Serialized(FieldInfo f) =>
             !f.IsDefined(typeof(NonSerializedAttribute)) && !(f.FieldType.IsArray && f.FieldType.GetArrayRank() > 1) &&
-            (f.DeclaringType.Assembly == typeof(Object).Assembly || !f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))));
+            (f.DeclaringType.Assembly == typeof(Object).Assembly || !f.IsInitOnly && f.IsPublic);
 
         static object Copy(object value, Dictionary<Object, Object> map)
         {
@@ -377,7 +377,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; } = 1 / 60f;
         public static float smoothDeltaTime => deltaTime;
         public static float timeScale { get; set; } = 1;
-        public static float time => (float)now;
         public static int frameCount { get; internal set; }
     }
 

@@ -25,11 +25,6 @@ public class MoreGamesServer
         Task.Run(Serve);
     }
 
-    public void Stop()
-    {
-        listener.Close();
-    }
-
     async Task Serve()
     {
         while (listener.IsListening)

@@ -7,9 +7,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute { }
-
     public class Object
     {
         internal bool destroyed;
@@ -22,9 +19,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => base.GetHashCode();
-        public override string ToString() => name + " (" + GetType().Name + ")";
 
-        public static T Instantiate<T>(T original) where T : Object => Engine.Instantiate(original, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Engine.Instantiate(original, position, rotation);
         public static void Destroy(Object obj) => Engine.Destroy(obj);
         public static void DontDestroyOnLoad(Object target)
@@ -42,7 +37,6 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -83,7 +77,7 @@ namespace UnityEngine
                 if (child.gameObject.active && child.gameObject.GetComponentInChildren<T>() is T found) return found;
             return default;
         }
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value);
+        public void SendMessage(string methodName) => Engine.SendMessage(this, methodName);
 
         public static GameObject Find(string name) => Engine.all.FirstOrDefault(g => g.name == name && Engine.Effective(g));
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.all.Where(g => g.tag == tag && Engine.Effective(g)).ToArray();
@@ -93,7 +87,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
         public override string name { get => gameObject.name; set => gameObject.name = value; }
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
@@ -134,7 +127,7 @@ namespace UnityEngine
         public Quaternion localRotation { get; set; } = Quaternion.identity;
         public Vector3 localScale { get; set; } = Vector3.one;
 
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public Transform root => _parent is null ? this : _parent.root;
 
         public Vector3 position
@@ -152,7 +145,7 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 p) => Unscale(Quaternion.Inverse(rotation) * (p - position), lossyScale);
         static Vector3 Unscale(Vector3 v, Vector3 s) => new Vector3(s.x == 0 ? v.x : v.x / s.x, s.y == 0 ? v.y : v.y / s.y, s.z == 0 ? v.z : v.z / s.z);
 
-        public void SetParent(Transform parent, bool worldPositionStays = true)
+        public void SetParent(Transform parent)
         {
             if (ReferenceEquals(parent, _parent)) return;
             Vector3 pos = position, scale = lossyScale;
@@ -161,12 +154,9 @@ namespace UnityEngine
             _parent?.children.Remove(this);
             _parent = parent;
             parent?.children.Add(this);
-            if (worldPositionStays)
-            {
-                position = pos;
-                rotation = rot;
-                localScale = parent is null ? scale : Unscale(scale, parent.lossyScale);
-            }
+            position = pos;
+            rotation = rot;
+            localScale = parent is null ? scale : Unscale(scale, parent.lossyScale);
             Engine.Changed(gameObject, was);
         }
 

@@ -15,8 +15,7 @@ namespace DragonBones
     public class Animation
     {
         public float timeScale = 1f;
-        public string lastAnimationName { get; private set; }
-        public void Play(string animationName, int playTimes = -1) => lastAnimationName = animationName;
+        public void Play(string animationName, int playTimes = -1) { }
     }
 }
 

@@ -12,12 +12,11 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public enum KeyCode { None = 0, Escape = 27 }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum KeyCode { Escape = 27 }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
@@ -54,7 +53,7 @@ namespace UnityEngine
         internal static void Clear() { End(); nextClick = false; nextKeys.Clear(); nextTouches = new Touch[0]; }
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
@@ -89,7 +88,7 @@ namespace UnityEngine
             }
         }
 
-        public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? v : defaultValue;
+        public static int GetInt(string key) => Values.TryGetValue(key, out var v) ? v : 0;
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static void Save()
         {

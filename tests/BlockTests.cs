@@ -71,6 +71,7 @@ public class BlockTests
         var g = Play.Find<GridManager>();
         var cage = Play.Find<CageBlock>();
         var owl = Play.Find<OwlAnimation>();
+        var perch = owl.transform.position;
         cage.Hit = 6;
         Host.Run("wait 1");
         // A line of 5s at 5,3..5 beside the cage, then one of 0s at 2..4,3 under it.
@@ -85,7 +86,10 @@ public class BlockTests
         Host.Run("tap 4 3");
         Host.Run("tap 4 2");
         var screen = Host.Run("wait 0.5");
-        Assert.Equal("fly", owl.GetComponent<Animator>().CurrentState);
+        // The owl flies: it rises straight up out of the cage.
+        Assert.True(owl.gameObject.activeInHierarchy);
+        Assert.Equal(perch.x, owl.transform.position.x);
+        Assert.True(owl.transform.position.y > perch.y + 0.5f);
         Assert.Equal(0, lm.AnimalCountdown);
         Assert.Contains("optiontxt0=0", screen);
         Assert.DoesNotContain(" G ", screen);
