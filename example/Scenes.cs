@@ -84,8 +84,8 @@ public static partial class Host
         c.number = Sp(10);
         c.ParticleBreak = Particle();
         c.cage = Child(p, "cage");
-        c.number1 = Child(p, "number1");
-        c.number2 = Child(p, "number2");
+        c.number1 = Child(c.cage, "number1");
+        c.number2 = Child(c.cage, "number2");
         var animal = Child(p, new[] { "owl", "parrot", "squirrel", "monkey" }[i]);
         animal.AddComponent<Animator>();
         animal.AddComponent(new[] { typeof(OwlAnimation), typeof(ParrotAnimation), typeof(SquirrelAnimation), typeof(MonkeyAnimation) }[i]);

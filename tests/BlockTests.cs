@@ -90,6 +90,7 @@ public class BlockTests
         Assert.True(owl.gameObject.activeInHierarchy);
         Assert.Equal(perch.x, owl.transform.position.x);
         Assert.True(owl.transform.position.y > perch.y + 0.5f);
+        Assert.False(cage.cage.activeSelf || cage.number1.activeInHierarchy || cage.number2.activeInHierarchy);
         Assert.Equal(0, lm.AnimalCountdown);
         Assert.Contains("optiontxt0=0", screen);
         Assert.DoesNotContain(" G ", screen);
