@@ -233,7 +233,7 @@ namespace UnityEngine
         }
 
         // ---- Instantiate: clones the hierarchy and copies fields as Unity serializes them ----
-        internal static T Instantiate<T>(T original, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var src = original as GameObject ?? (original as Component)?.gameObject;
             if (!original || src is null) throw new ArgumentException("The Object you want to instantiate is null or not a GameObject or Component.");
@@ -242,8 +242,8 @@ namespace UnityEngine
             foreach (var pair in map)
                 if (pair.Key is Component c && c is not Transform) CopyFields(c, (Component)pair.Value, map);
             copy.name = src.name + "(Clone)";
-            copy.transform.localPosition = position ?? src.transform.position;
-            copy.transform.localRotation = rotation ?? src.transform.rotation;
+            copy.transform.localPosition = position;
+            copy.transform.localRotation = rotation;
             if (Effective(copy)) Activate(copy);
             return (T)map[original];
         }
