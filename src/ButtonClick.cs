@@ -381,7 +381,12 @@ public class ButtonClick : MonoBehaviour
         {
             if (home)
             {
-                if (PlayerPrefs.GetInt("israte") != 1)
+                if (menuMoreGame.activeSelf)
+                {
+                    menuMoreGame.SetActive(false);
+                    circleloading.SetActive(false);
+                }
+                else if (PlayerPrefs.GetInt("israte") != 1)
                 {
                     if (menuRank.activeSelf)
                     {
@@ -423,11 +428,6 @@ public class ButtonClick : MonoBehaviour
                             Application.Quit();
                         }
                     }
-                }
-                if (menuMoreGame.activeSelf)
-                {
-                    menuMoreGame.SetActive(false);
-                    circleloading.SetActive(false);
                 }
             }
             //gameplay

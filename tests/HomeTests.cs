@@ -38,6 +38,12 @@ public class HomeTests
         screen = Host.Run("press ClickString clickothergame");
         Assert.Contains("url: market://details?id=com.example." + game, screen);
         Assert.DoesNotContain("menuMoreGame", screen);
+
+        PlayerPrefs.SetInt("israte", 1);
+        Host.Run("press ClickString moregame");
+        screen = Host.Run("key escape"); // closes the panel, and does not quit
+        Assert.DoesNotContain("menuMoreGame", screen);
+        Assert.False(Engine.QuitRequested);
         Assert.Empty(Engine.Errors);
     }
 
