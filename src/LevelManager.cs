@@ -372,7 +372,7 @@ public class LevelManager : MonoBehaviour
 						}
 				}
 				PlayerPrefs.SetInt ("activelevel" + (GridManager.LEVEL_SELECTED + 1).ToString (), 1);
-				PlayerPrefs.SetInt ("totalstar" + GridManager.LEVEL_SELECTED.ToString (), totalstaroflevel);
+				PlayerPrefs.SetInt ("totalstar" + GridManager.LEVEL_SELECTED.ToString (), Mathf.Max (totalstaroflevel, PlayerPrefs.GetInt ("totalstar" + GridManager.LEVEL_SELECTED.ToString ())));
 				GridManager.LEVEL_SELECTED++;
 				SaveAndLoadGame.SaveGameData ();
 		}

@@ -160,13 +160,17 @@ public class LevelFlowTests
     public void ReplayOnTheCompleteMenuReplaysTheLevelJustWon()
     {
         var lm = Open(1);
-        (lm.Jewel1Countdown, lm.MovesCountDown) = (0, 0);
+        (lm.Jewel1Countdown, lm.MovesCountDown, lm.Score) = (0, 0, 600);
         lm.CheckLevelStatus();
         Assert.Equal(2, GridManager.LEVEL_SELECTED);
         Assert.DoesNotContain("paused", Host.Run("key escape"));
         var screen = Host.Run("press ButtonclickEvent replay");
         Assert.StartsWith("scene 4", screen);
         Assert.Contains("currentleveltxt=LEVEL 1", screen);
+        lm = Find<LevelManager>();
+        (lm.Jewel1Countdown, lm.MovesCountDown) = (0, 0);
+        lm.CheckLevelStatus(); // won again, below the first star: the level keeps its 3
+        Assert.Equal((0, 3), (lm.Score, PlayerPrefs.GetInt("totalstar1")));
         Assert.Empty(Engine.Errors);
     }
 }
