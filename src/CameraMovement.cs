@@ -39,6 +39,7 @@ public class CameraMovement : MonoBehaviour
                 if (Input.GetTouch(0).phase == TouchPhase.Began)
                 {
                     moved = false;
+                    StopAllCoroutines();
                 }
                 else if (Input.GetTouch(0).phase == TouchPhase.Moved)
                 {
@@ -82,6 +83,7 @@ public class CameraMovement : MonoBehaviour
                     if (Input.GetTouch(1).phase == TouchPhase.Moved)
                     {
                         Camera.main.orthographicSize += (startdistacetouch - Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position)) / 4000;
+                        startdistacetouch = Vector2.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
                         float Zoom = Mathf.Clamp(Camera.main.orthographicSize, 1.8f, maxorthographicSize);
                         Camera.main.orthographicSize = Zoom;
                         camerahalfhieght = Zoom;
@@ -115,7 +117,7 @@ public class CameraMovement : MonoBehaviour
         float lastdeltavy = lastvy / friction;
 
 
-        while ((vxpossitive && lastvx >= 0) || (!vxpossitive && lastvx < 0))
+        while ((vxpossitive && lastvx >= 0) || (!vxpossitive && lastvx < 0) || (lastspeed.x == 0 && lastvy * lastspeed.y > 0))
         {
             lastvx -= lastdeltavx;
             lastvy -= lastdeltavy;

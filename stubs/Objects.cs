@@ -115,6 +115,7 @@ namespace UnityEngine
         [NonSerialized] internal bool awoken, started;
         [NonSerialized] internal List<Coroutine> routines = new List<Coroutine>();
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
         internal override void OnEngineEnable() => Engine.Call(this, "OnEnable");
         internal override void OnEngineDisable() => Engine.Call(this, "OnDisable");
     }

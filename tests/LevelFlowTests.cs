@@ -82,6 +82,17 @@ public class LevelFlowTests
         Assert.Empty(Engine.Errors);
     }
 
+    [Fact]
+    public void PinchingTheMapZoomsByHowFarTheFingersSpread()
+    {
+        MapManager.menuis_showing = false;
+        Play.Start(2);
+        float max = Camera.main.orthographicSize;
+        Host.Run("pinch 100"); // from 200 to 300 pixels apart, over ten frames
+        Assert.Equal(max - 100 / 4000f, Camera.main.orthographicSize, 4);
+        Assert.Empty(Engine.Errors);
+    }
+
     // The board at rest, judged with these limits and this many jewels still required.
     [Theory]
     [InlineData(true, 3, false, 0, 0, "menuComplete", null, 150)]
