@@ -347,7 +347,7 @@ public class PlayerInput : MonoBehaviour
                     switch_color2 = new GridManager.XY(tilenew.MyXY.X, tilenew.MyXY.Y);
                 }
                 else
-                if (gridManager.Grid[tilenew.MyXY.X, tilenew.MyXY.Y].special == GridManager.Special.Color && gridManager.Grid[tileold.MyXY.X, tileold.MyXY.Y].special == GridManager.Special.None)
+                if (gridManager.Grid[tilenew.MyXY.X, tilenew.MyXY.Y].special == GridManager.Special.Color && gridManager.Grid[tileold.MyXY.X, tileold.MyXY.Y].special == GridManager.Special.None && gridManager.Grid[tileold.MyXY.X, tileold.MyXY.Y].TileType != 50)
                 {
                     is_switchcolor = true;
                     switch_color2 = new GridManager.XY(tileold.MyXY.X, tileold.MyXY.Y);
