@@ -15,11 +15,10 @@ public partial class GridManager : MonoBehaviour
             {
                 if (this.MapLevel[k, l] == 1 && this.Grid[k, l].TileType >= 0)
                 {
-                    int tileType2 = this.Grid[k, l].TileType;
-                    if (this.CheckForTileType2(k + 1, l, tileType2) && this.CheckForTileType2(k + 2, l - 1, tileType2))
+                    int tileType = this.Grid[k, l].TileType;
+                    if (this.CheckForTileType2(k + 1, l, tileType) && this.CheckForTileType2(k + 2, l - 1, tileType))
                     {
-                        bool flag = this.Grid[k + 2, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 2, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 1, l));
@@ -27,10 +26,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 1, l, tileType2) && this.CheckForTileType2(k + 2, l + 1, tileType2))
+                    if (this.CheckForTileType2(k + 1, l, tileType) && this.CheckForTileType2(k + 2, l + 1, tileType))
                     {
-                        bool flag = this.Grid[k + 2, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 2, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 1, l));
@@ -38,10 +36,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 2, l, tileType2) && this.CheckForTileType2(k + 1, l + 1, tileType2))
+                    if (this.CheckForTileType2(k + 2, l, tileType) && this.CheckForTileType2(k + 1, l + 1, tileType))
                     {
-                        bool flag = this.Grid[k + 1, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 1, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 2, l));
@@ -49,10 +46,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 2, l, tileType2) && this.CheckForTileType2(k + 1, l - 1, tileType2))
+                    if (this.CheckForTileType2(k + 2, l, tileType) && this.CheckForTileType2(k + 1, l - 1, tileType))
                     {
-                        bool flag = this.Grid[k + 1, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 1, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 2, l));
@@ -60,10 +56,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 1, l - 1, tileType2) && this.CheckForTileType2(k + 2, l - 1, tileType2))
+                    if (this.CheckForTileType2(k + 1, l - 1, tileType) && this.CheckForTileType2(k + 2, l - 1, tileType))
                     {
-                        bool flag = this.Grid[k, l - 1].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k, l - 1].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 1, l - 1));
@@ -71,10 +66,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 1, l + 1, tileType2) && this.CheckForTileType2(k + 2, l + 1, tileType2))
+                    if (this.CheckForTileType2(k + 1, l + 1, tileType) && this.CheckForTileType2(k + 2, l + 1, tileType))
                     {
-                        bool flag = this.Grid[k, l + 1].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k, l + 1].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 1, l + 1));
@@ -82,10 +76,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 2, l, tileType2) && this.CheckForTileType2(k + 3, l, tileType2))
+                    if (this.CheckForTileType2(k + 2, l, tileType) && this.CheckForTileType2(k + 3, l, tileType))
                     {
-                        bool flag = this.Grid[k + 1, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 1, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 2, l));
@@ -93,10 +86,9 @@ public partial class GridManager : MonoBehaviour
                             return list;
                         }
                     }
-                    if (this.CheckForTileType2(k + 1, l, tileType2) && this.CheckForTileType2(k + 3, l, tileType2))
+                    if (this.CheckForTileType2(k + 1, l, tileType) && this.CheckForTileType2(k + 3, l, tileType))
                     {
-                        bool flag = this.Grid[k + 2, l].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[k + 2, l].TileType >= 0)
                         {
                             list.Add(new XY(k, l));
                             list.Add(new XY(k + 1, l));
@@ -116,8 +108,7 @@ public partial class GridManager : MonoBehaviour
                     int tileType = this.Grid[j, i].TileType;
                     if (this.CheckForTileType2(j, i + 1, tileType) && this.CheckForTileType2(j - 1, i + 2, tileType))
                     {
-                        bool flag = this.Grid[j, i + 2].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 2].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 1));
@@ -127,8 +118,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j, i + 1, tileType) && this.CheckForTileType2(j + 1, i + 2, tileType))
                     {
-                        bool flag = this.Grid[j, i + 2].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 2].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 1));
@@ -138,8 +128,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j, i + 2, tileType) && this.CheckForTileType2(j + 1, i + 1, tileType))
                     {
-                        bool flag = this.Grid[j, i + 1].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 1].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 2));
@@ -149,8 +138,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j, i + 2, tileType) && this.CheckForTileType2(j - 1, i + 1, tileType))
                     {
-                        bool flag = this.Grid[j, i + 1].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 1].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 2));
@@ -160,8 +148,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j - 1, i + 1, tileType) && this.CheckForTileType2(j - 1, i + 2, tileType))
                     {
-                        bool flag = this.Grid[j - 1, i].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j - 1, i].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j - 1, i + 1));
@@ -171,8 +158,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j + 1, i + 1, tileType) && this.CheckForTileType2(j + 1, i + 2, tileType))
                     {
-                        bool flag = this.Grid[j + 1, i].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j + 1, i].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j + 1, i + 1));
@@ -182,8 +168,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j, i + 2, tileType) && this.CheckForTileType2(j, i + 3, tileType))
                     {
-                        bool flag = this.Grid[j, i + 1].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 1].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 2));
@@ -193,8 +178,7 @@ public partial class GridManager : MonoBehaviour
                     }
                     if (this.CheckForTileType2(j, i + 1, tileType) && this.CheckForTileType2(j, i + 3, tileType))
                     {
-                        bool flag = this.Grid[j, i + 2].TileType >= 0;
-                        if (flag)
+                        if (this.Grid[j, i + 2].TileType >= 0)
                         {
                             list.Add(new XY(j, i));
                             list.Add(new XY(j, i + 1));
@@ -210,173 +194,145 @@ public partial class GridManager : MonoBehaviour
 
     public bool CheckCreateMatched()
     {
-        List<XY> list = new List<XY>();
-        List<XY> list2 = new List<XY>();
+        List<XY> lineTiles = new List<XY>();
+        List<XY> matchedTiles = new List<XY>();
         for (int i = 0; i < this.GridWidth; i++)
         {
-            int num = -1;
-            int num2 = -1;
-            bool flag = list.Count >= 3;
-            if (flag)
+            int tileType = -1;
+            int lastTileType = -1;
+            if (lineTiles.Count >= 3)
             {
-                list2.AddRange(list);
+                matchedTiles.AddRange(lineTiles);
             }
-            list.Clear();
+            lineTiles.Clear();
             for (int j = 0; j < this.GridHeight; j++)
             {
-                bool flag2 = this.MapJewelBlock[i, j] >= 0;
-                if (flag2)
+                if (this.MapJewelBlock[i, j] >= 0)
                 {
-                    num = this.MapJewelBlock[i, j];
+                    tileType = this.MapJewelBlock[i, j];
                 }
                 else
                 {
-                    num = this.Grid[i, j].TileType;
+                    tileType = this.Grid[i, j].TileType;
                 }
-                bool flag3 = num != num2 || (this.MapLevel[i, j] != 1 && this.JewelBlockObject[i, j] == null) || num == -1;
-                if (flag3)
+                if (tileType != lastTileType || (this.MapLevel[i, j] != 1 && this.JewelBlockObject[i, j] == null) || tileType == -1)
                 {
-                    bool flag4 = list.Count >= 3;
-                    if (flag4)
+                    if (lineTiles.Count >= 3)
                     {
-                        list2.AddRange(list);
+                        matchedTiles.AddRange(lineTiles);
                     }
-                    list.Clear();
+                    lineTiles.Clear();
                 }
-                list.Add(new XY(i, j));
-                num2 = num;
-                bool flag5 = j == this.GridHeight - 1 && i == this.GridWidth - 1 && list.Count >= 3;
-                if (flag5)
+                lineTiles.Add(new XY(i, j));
+                lastTileType = tileType;
+                if (j == this.GridHeight - 1 && i == this.GridWidth - 1 && lineTiles.Count >= 3)
                 {
-                    list2.AddRange(list);
+                    matchedTiles.AddRange(lineTiles);
                 }
             }
         }
-        list.Clear();
+        lineTiles.Clear();
         for (int k = 0; k < this.GridHeight; k++)
         {
-            int num3 = -1;
-            int num4 = -1;
-            bool flag6 = list.Count >= 3;
-            if (flag6)
+            int tileType = -1;
+            int lastTileType = -1;
+            if (lineTiles.Count >= 3)
             {
-                for (int l = 0; l < list.Count; l++)
+                for (int l = 0; l < lineTiles.Count; l++)
                 {
-                    bool flag7 = !list2.Contains(list[l]);
-                    if (flag7)
+                    if (!matchedTiles.Contains(lineTiles[l]))
                     {
-                        list2.Add(list[l]);
+                        matchedTiles.Add(lineTiles[l]);
                     }
                 }
             }
-            list.Clear();
+            lineTiles.Clear();
             for (int m = 0; m < this.GridWidth; m++)
             {
-                bool flag8 = this.MapJewelBlock[m, k] >= 0;
-                if (flag8)
+                if (this.MapJewelBlock[m, k] >= 0)
                 {
-                    num3 = this.MapJewelBlock[m, k];
+                    tileType = this.MapJewelBlock[m, k];
                 }
                 else
                 {
-                    num3 = this.Grid[m, k].TileType;
+                    tileType = this.Grid[m, k].TileType;
                 }
-                bool flag9 = num3 != num4 || (this.MapLevel[m, k] != 1 && this.JewelBlockObject[m, k] == null) || num3 == -1;
-                if (flag9)
+                if (tileType != lastTileType || (this.MapLevel[m, k] != 1 && this.JewelBlockObject[m, k] == null) || tileType == -1)
                 {
-                    bool flag10 = list.Count >= 3;
-                    if (flag10)
+                    if (lineTiles.Count >= 3)
                     {
-                        for (int n = 0; n < list.Count; n++)
+                        for (int n = 0; n < lineTiles.Count; n++)
                         {
-                            bool flag11 = !list2.Contains(list[n]);
-                            if (flag11)
+                            if (!matchedTiles.Contains(lineTiles[n]))
                             {
-                                list2.Add(list[n]);
+                                matchedTiles.Add(lineTiles[n]);
                             }
                         }
                     }
-                    list.Clear();
+                    lineTiles.Clear();
                 }
-                list.Add(new XY(m, k));
-                num4 = num3;
-                bool flag12 = k == this.GridHeight - 1 && m == this.GridWidth - 1 && list.Count >= 3;
-                if (flag12)
+                lineTiles.Add(new XY(m, k));
+                lastTileType = tileType;
+                if (k == this.GridHeight - 1 && m == this.GridWidth - 1 && lineTiles.Count >= 3)
                 {
-                    for (int num5 = 0; num5 < list.Count; num5++)
+                    for (int n = 0; n < lineTiles.Count; n++)
                     {
-                        bool flag13 = !list2.Contains(list[num5]);
-                        if (flag13)
+                        if (!matchedTiles.Contains(lineTiles[n]))
                         {
-                            list2.Add(list[num5]);
+                            matchedTiles.Add(lineTiles[n]);
                         }
                     }
                 }
             }
         }
-        bool flag14 = list2.Count != 0;
-        bool result;
-        if (flag14)
+        if (matchedTiles.Count != 0)
         {
-            list.Clear();
-            list2.Clear();
-            result = true;
+            lineTiles.Clear();
+            matchedTiles.Clear();
+            return true;
         }
         else
         {
-            list.Clear();
-            list2.Clear();
-            result = false;
+            lineTiles.Clear();
+            matchedTiles.Clear();
+            return false;
         }
-        return result;
     }
 
     private bool CheckForTileType(int x, int y, int tileType)
     {
-        bool flag = x >= 0 && x < this.GridWidth && y >= 0 && y < this.GridHeight;
-        bool result;
-        if (flag)
+        if (x >= 0 && x < this.GridWidth && y >= 0 && y < this.GridHeight)
         {
-            bool flag2 = this.JewelBlockObject[x, y] != null;
-            if (flag2)
+            if (this.JewelBlockObject[x, y] != null)
             {
-                result = (this.MapJewelBlock[x, y] == tileType);
-                return result;
+                return this.MapJewelBlock[x, y] == tileType;
             }
-            bool flag3 = this.MapLevel[x, y] == 0;
-            if (flag3)
+            if (this.MapLevel[x, y] == 0)
             {
-                result = false;
-                return result;
+                return false;
             }
-            result = (this.Grid[x, y].TileType == tileType);
+            return this.Grid[x, y].TileType == tileType;
         }
         else
         {
-            result = false;
+            return false;
         }
-        return result;
     }
 
     private bool CheckForTileType2(int x, int y, int tileType)
     {
-        bool flag = x >= 0 && x < this.GridWidth && y >= 0 && y < this.GridHeight;
-        bool result;
-        if (flag)
+        if (x >= 0 && x < this.GridWidth && y >= 0 && y < this.GridHeight)
         {
-            bool flag2 = this.MapLevel[x, y] == 0;
-            if (flag2)
+            if (this.MapLevel[x, y] == 0)
             {
-                result = false;
-                return result;
+                return false;
             }
-            result = (this.Grid[x, y].TileType == tileType);
+            return this.Grid[x, y].TileType == tileType;
         }
         else
         {
-            result = false;
+            return false;
         }
-        return result;
     }
 
     private IEnumerator GravityCheck()
@@ -394,15 +350,13 @@ public partial class GridManager : MonoBehaviour
         int missingTileCount = 0;
         for (int y = 0; y < this.GridHeight; y++)
         {
-            bool flag = this.Grid[index, y].TileType == -1;
-            if (flag)
+            if (this.Grid[index, y].TileType == -1)
             {
                 missingTileCount++;
             }
             else
             {
-                bool flag2 = missingTileCount >= 1;
-                if (flag2)
+                if (missingTileCount >= 1)
                 {
                     this.Grid[index, y].TileControl.MoveBack(new XY(index, y - missingTileCount));
                     this.Grid[index, y - missingTileCount] = this.Grid[index, y];
@@ -431,8 +385,7 @@ public partial class GridManager : MonoBehaviour
         int missingTileCount = 0;
         for (int i = 0; i < this.GridHeight; i++)
         {
-            bool flag = this.Grid[index, i].TileType == -1;
-            if (flag)
+            if (this.Grid[index, i].TileType == -1)
             {
                 missingTileCount++;
             }
@@ -441,20 +394,19 @@ public partial class GridManager : MonoBehaviour
         {
             int tileY = this.GridHeight - missingTileCount + i;
             int randomTileType = UnityEngine.Random.Range(0, this.TilePrefabs.Length);
-            bool flag = tileY - 1 >= 0;
-            if (flag)
+            if (tileY - 1 >= 0)
             {
                 while (randomTileType == this.Grid[index, tileY - 1].TileType)
                 {
                     randomTileType = UnityEngine.Random.Range(0, this.TilePrefabs.Length);
                 }
             }
-            GameObject temp = SimplePool.Spawn(this.TilePrefabs[randomTileType], new Vector2((float)index - GridManager.Fixcenter_x, (float)this.GridHeight + (float)i - GridManager.Fixcenter_y), Quaternion.identity);
-            temp.transform.SetParent(this.map);
-            TileControl tileControl = temp.GetComponent<TileControl>();
+            GameObject go = SimplePool.Spawn(this.TilePrefabs[randomTileType], new Vector2(index - GridManager.Fixcenter_x, this.GridHeight + i - GridManager.Fixcenter_y), Quaternion.identity);
+            go.transform.SetParent(this.map);
+            TileControl tileControl = go.GetComponent<TileControl>();
             tileControl.GridManager = this;
-            this.Grid[index, tileY] = new Tile(randomTileType, temp, tileControl, Special.None, false);
-            temp.name = index + "/" + tileY;
+            this.Grid[index, tileY] = new Tile(randomTileType, go, tileControl, Special.None, false);
+            go.name = index + "/" + tileY;
             yield return new WaitForSeconds(0.04f);
         }
         yield return 0;
@@ -469,8 +421,7 @@ public partial class GridManager : MonoBehaviour
     public void ReportTileStopped()
     {
         this.movingTiles--;
-        bool flag = this.movingTiles == 0 && !this.alltilenomove;
-        if (flag)
+        if (this.movingTiles == 0 && !this.alltilenomove)
         {
             this.CheckAfterMoveDone();
         }
@@ -479,8 +430,7 @@ public partial class GridManager : MonoBehaviour
     private void CheckAfterMoveDone()
     {
         if (this.ClearLines(this.FindLines(), null, null)) return;
-        bool flag = this.pos_special_x != -1 && this.Grid[this.pos_special_x, this.pos_special_y].TileType >= 0 && this.Grid[this.pos_special_x, this.pos_special_y].TileType <= 6 && this.Grid[this.pos_special_x, this.pos_special_y].special == Special.None;
-        if (flag)
+        if (this.pos_special_x != -1 && this.Grid[this.pos_special_x, this.pos_special_y].TileType >= 0 && this.Grid[this.pos_special_x, this.pos_special_y].TileType <= 6 && this.Grid[this.pos_special_x, this.pos_special_y].special == Special.None)
         {
             this.Grid[this.pos_special_x, this.pos_special_y].special = this.specialType;
             this.Grid[this.pos_special_x, this.pos_special_y].TileControl.SetSpriteSpecial(this.specialType);
@@ -489,12 +439,10 @@ public partial class GridManager : MonoBehaviour
         this.particlecreatespecial.SetActive(false);
         this.pos_special_x = -1;
         GameManager.is_move_down = false;
-        bool flag2 = this.fruitinmap != null && this.fruitinmap.GetComponent<TileControl>().MyXY.Y == 0;
-        if (flag2)
+        if (this.fruitinmap != null && this.fruitinmap.GetComponent<TileControl>().MyXY.Y == 0)
         {
             this._levelmanager.FruitsCountdown--;
-            bool flag3 = this._levelmanager.FruitsCountdown > 0;
-            if (flag3)
+            if (this._levelmanager.FruitsCountdown > 0)
             {
                 this.create_new_fruit = true;
             }
@@ -511,8 +459,7 @@ public partial class GridManager : MonoBehaviour
         {
             this._levelmanager.CheckLevelStatus();
         }
-        bool flag4 = !GridManager.LevelDone && !this.destroyfruit && this.CheckNoMatched4();
-        if (flag4)
+        if (!GridManager.LevelDone && !this.destroyfruit && this.CheckNoMatched4())
         {
             base.StartCoroutine(this.ShowNoPossible());
         }
@@ -521,38 +468,34 @@ public partial class GridManager : MonoBehaviour
 
     public void SpecialDiamondVertical(List<XY> checkingTiles, List<XY> tilesToDestroy, int i)
     {
-        bool flag = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical;
-        if (flag)
+        if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical)
         {
             this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Horizontal;
             this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._horizontal;
-            GameObject temp = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-            this.SetColorEffect(temp, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+            GameObject effect = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+            this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
             for (int j = 0; j < this.GridHeight; j++)
             {
                 tilesToDestroy.Add(new XY(checkingTiles[i].X, j));
             }
-            bool flag2 = !ButtonClick.offsound;
-            if (flag2)
+            if (!ButtonClick.offsound)
             {
                 this.combo_thunder.Play();
             }
         }
         else
         {
-            bool flag3 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal;
-            if (flag3)
+            if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal)
             {
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Horizontal;
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._horizontal;
-                GameObject temp2 = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-                this.SetColorEffect(temp2, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+                GameObject effect = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
                 for (int j = 0; j < this.GridWidth; j++)
                 {
                     tilesToDestroy.Add(new XY(j, checkingTiles[i].Y));
                 }
-                bool flag4 = !ButtonClick.offsound;
-                if (flag4)
+                if (!ButtonClick.offsound)
                 {
                     this.combo_thunder.Play();
                 }
@@ -561,25 +504,22 @@ public partial class GridManager : MonoBehaviour
             }
             else
             {
-                bool flag5 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive;
-                if (flag5)
+                if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive)
                 {
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Horizontal;
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._horizontal;
-                    GameObject temp3 = SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                    SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
                     for (int j = checkingTiles[i].X - 1; j < checkingTiles[i].X + 2; j++)
                     {
                         for (int k = checkingTiles[i].Y - 1; k < checkingTiles[i].Y + 2; k++)
                         {
-                            bool flag6 = j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight;
-                            if (flag6)
+                            if (j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight)
                             {
                                 tilesToDestroy.Add(new XY(j, k));
                             }
                         }
                     }
-                    bool flag7 = !ButtonClick.offsound;
-                    if (flag7)
+                    if (!ButtonClick.offsound)
                     {
                         this.combo_bom.Play();
                     }
@@ -603,22 +543,19 @@ public partial class GridManager : MonoBehaviour
 
     public void SpecialDiamondHorizontal(List<XY> checkingTiles, List<XY> tilesToDestroy, int i)
     {
-        bool flag = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical;
-        if (flag)
+        if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical)
         {
-            bool pre_blow_up = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].pre_blow_up;
-            if (pre_blow_up)
+            if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].pre_blow_up)
             {
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Vertical;
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._vertical;
-                GameObject temp = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-                this.SetColorEffect(temp, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+                GameObject effect = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
                 for (int j = 0; j < this.GridHeight; j++)
                 {
                     tilesToDestroy.Add(new XY(checkingTiles[i].X, j));
                 }
-                bool flag2 = !ButtonClick.offsound;
-                if (flag2)
+                if (!ButtonClick.offsound)
                 {
                     this.combo_thunder.Play();
                 }
@@ -626,19 +563,17 @@ public partial class GridManager : MonoBehaviour
         }
         else
         {
-            bool flag3 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal;
-            if (flag3)
+            if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal)
             {
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Vertical;
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._vertical;
-                GameObject temp2 = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-                this.SetColorEffect(temp2, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+                GameObject effect = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
                 for (int j = 0; j < this.GridWidth; j++)
                 {
                     tilesToDestroy.Add(new XY(j, checkingTiles[i].Y));
                 }
-                bool flag4 = !ButtonClick.offsound;
-                if (flag4)
+                if (!ButtonClick.offsound)
                 {
                     this.combo_thunder.Play();
                 }
@@ -646,25 +581,22 @@ public partial class GridManager : MonoBehaviour
             }
             else
             {
-                bool flag5 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive;
-                if (flag5)
+                if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive)
                 {
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Vertical;
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._vertical;
-                    GameObject temp2 = SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                    SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
                     for (int j = checkingTiles[i].X - 1; j < checkingTiles[i].X + 2; j++)
                     {
                         for (int k = checkingTiles[i].Y - 1; k < checkingTiles[i].Y + 2; k++)
                         {
-                            bool flag6 = j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight;
-                            if (flag6)
+                            if (j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight)
                             {
                                 tilesToDestroy.Add(new XY(j, k));
                             }
                         }
                     }
-                    bool flag7 = !ButtonClick.offsound;
-                    if (flag7)
+                    if (!ButtonClick.offsound)
                     {
                         this.combo_bom.Play();
                     }
@@ -686,66 +618,59 @@ public partial class GridManager : MonoBehaviour
 
     public void SpecialDiamondColor(List<XY> checkingTiles, List<XY> tilesToDestroy, int i)
     {
-        bool flag = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical;
-        if (flag)
+        if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Vertical)
         {
             this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Color;
             this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileType = 10;
             this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._color;
-            GameObject temp = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-            this.SetColorEffect(temp, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+            GameObject effect = SimplePool.Spawn(this.Effect[0], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+            this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
             for (int j = 0; j < this.GridHeight; j++)
             {
                 tilesToDestroy.Add(new XY(checkingTiles[i].X, j));
             }
-            bool flag2 = !ButtonClick.offsound;
-            if (flag2)
+            if (!ButtonClick.offsound)
             {
                 this.combo_thunder.Play();
             }
         }
         else
         {
-            bool flag3 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal;
-            if (flag3)
+            if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Horizontal)
             {
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Color;
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileType = 10;
                 this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._color;
-                GameObject temp2 = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
-                this.SetColorEffect(temp2, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
+                GameObject effect = SimplePool.Spawn(this.Effect[1], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                this.SetColorEffect(effect, this.Grid[tilesToDestroy[i].X, tilesToDestroy[i].Y].TileType, 1);
                 for (int j = 0; j < this.GridWidth; j++)
                 {
                     tilesToDestroy.Add(new XY(j, checkingTiles[i].Y));
                 }
-                bool flag4 = !ButtonClick.offsound;
-                if (flag4)
+                if (!ButtonClick.offsound)
                 {
                     this.combo_thunder.Play();
                 }
             }
             else
             {
-                bool flag5 = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive;
-                if (flag5)
+                if (this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special == Special.Explosive)
                 {
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].special = Special.Color;
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileType = 10;
                     this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.GetComponentInChildren<SpriteRenderer>().sprite = this.Grid[checkingTiles[i].X, checkingTiles[i].Y].TileControl._color;
-                    GameObject temp2 = SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
+                    SimplePool.Spawn(this.Effect[2], this.Grid[checkingTiles[i].X, checkingTiles[i].Y].GO.transform.position, Quaternion.identity);
                     for (int j = checkingTiles[i].X - 1; j < checkingTiles[i].X + 2; j++)
                     {
                         for (int k = checkingTiles[i].Y - 1; k < checkingTiles[i].Y + 2; k++)
                         {
-                            bool flag6 = j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight;
-                            if (flag6)
+                            if (j >= 0 && j < this.GridWidth && k >= 0 && k < this.GridHeight)
                             {
                                 tilesToDestroy.Add(new XY(j, k));
                             }
                         }
                     }
-                    bool flag7 = !ButtonClick.offsound;
-                    if (flag7)
+                    if (!ButtonClick.offsound)
                     {
                         this.combo_bom.Play();
                     }
