@@ -23,7 +23,7 @@ public class FlyToJewel : MonoBehaviour
 	IEnumerator Fly ()
 	{
 		currenttime = timefly;
-		speed = Vector2.Distance ((Vector2)transform.position, (Vector2)destination) / timefly;
+		speed = Vector2.Distance (transform.position, destination) / timefly;
 
 
 		bool moving = true;
@@ -40,7 +40,7 @@ public class FlyToJewel : MonoBehaviour
 
 			transform.position = Vector3.MoveTowards (transform.position, destination, speed * Time.deltaTime);
             
-			if (Vector2.Distance ((Vector2)transform.position, (Vector2)destination) <= 0.05f) {
+			if (Vector2.Distance (transform.position, destination) <= 0.05f) {
 				moving = false;
 			}
             

@@ -131,19 +131,19 @@ public partial class GridManager : MonoBehaviour {
 				if(Grid[wid,hei].TileType==-1){
 					if(hei == GridHeight-1){
 						if(create_new_fruit && wid == newposi){
-							GameObject gme = (GameObject)Instantiate(FruitPrefabs, new Vector2(wid - Fixcenter_x, GridHeight - Fixcenter_y + totaltilecreate[wid]), Quaternion.identity);
-							gme.GetComponentInChildren<Renderer>().enabled = false;
-							TileControl ops = gme.GetComponent<TileControl>();
-							ops.GridManager = this;
-							ops.MyXY = new XY(wid,hei);
-							ops.roadposition.Add(new Vector3(100 + totaltilecreate[wid],0,0));
+							GameObject fruit = Instantiate(FruitPrefabs, new Vector2(wid - Fixcenter_x, GridHeight - Fixcenter_y + totaltilecreate[wid]), Quaternion.identity);
+							fruit.GetComponentInChildren<Renderer>().enabled = false;
+							TileControl fruitcontrol = fruit.GetComponent<TileControl>();
+							fruitcontrol.GridManager = this;
+							fruitcontrol.MyXY = new XY(wid,hei);
+							fruitcontrol.roadposition.Add(new Vector3(100 + totaltilecreate[wid],0,0));
 							for(int loo=0;loo<loop -  totaltilecreate[wid];loo++){
-								ops.roadposition.Add(new Vector3(0,0,-99));
+								fruitcontrol.roadposition.Add(new Vector3(0,0,-99));
 							}
-							ops.roadposition.Add(new Vector3(wid - Fixcenter_x, hei - Fixcenter_y, 0));
-							Grid[wid,hei] = new Tile(50, gme, ops, Special.None, false);
+							fruitcontrol.roadposition.Add(new Vector3(wid - Fixcenter_x, hei - Fixcenter_y, 0));
+							Grid[wid,hei] = new Tile(50, fruit, fruitcontrol, Special.None, false);
 							create_new_fruit = false;
-							fruitinmap = gme;
+							fruitinmap = fruit;
 						}else{
 							int id = Random.Range(0, TilePrefabs.Length);
 							GameObject go = SimplePool.Spawn(TilePrefabs[id], new Vector2(wid - Fixcenter_x, GridHeight - Fixcenter_y + totaltilecreate[wid]), Quaternion.identity);
@@ -194,8 +194,8 @@ public partial class GridManager : MonoBehaviour {
 						}
 					}else if (CheckTileUnderBrick(wid,hei)){
 						if((wid+1 < GridWidth) && (Grid[wid+1,hei+1].TileType>=0 && !CheckTileAboveEmpty(wid+1,hei+1))  && (wid-1 >= 0) && (Grid[wid-1,hei+1].TileType>=0 && !CheckTileAboveEmpty(wid-1,hei+1))){
-							int kkdn = Random.Range(0,2);
-							if(kkdn == 0){
+							int side = Random.Range(0,2);
+							if(side == 0){
 								Grid[wid,hei] = Grid[wid+1,hei+1];
 								Grid[wid,hei].TileControl.MyXY = new XY(wid,hei);
 								Grid[wid,hei].TileControl.roadposition.Add(new Vector3(wid - Fixcenter_x, hei - Fixcenter_y, 0));
@@ -459,8 +459,8 @@ public partial class GridManager : MonoBehaviour {
 				MapLevel[wid,hei] = code == 1 || code == 2 ? 1 : code == 3 ? 3 : 0;
 				MapJewelBlock[wid,hei] = code == 4 ? Random.Range(0, TilePrefabs.Length) : -1;
 				Grid[wid,hei] = MapLevel[wid,hei] == 1 ? new Tile() : new Tile(-2, null, null, Special.None, false);
-				JewelBlockObject[wid,hei] = code == 4 ? (GameObject)Instantiate(JewelBlockPrefab, pos, Quaternion.identity) : null;
-				jelly[wid,hei] = code == 2 ? ((GameObject)Instantiate(JellyPrefab, pos, Quaternion.identity)).GetComponent<JellyBreak>() : null;
+				JewelBlockObject[wid,hei] = code == 4 ? Instantiate(JewelBlockPrefab, pos, Quaternion.identity) : null;
+				jelly[wid,hei] = code == 2 ? Instantiate(JellyPrefab, pos, Quaternion.identity).GetComponent<JellyBreak>() : null;
 				if(code == 2){
 					jelly[wid,hei].levelmanager = _levelmanager;
 				}else if(code == 4){
@@ -471,7 +471,7 @@ public partial class GridManager : MonoBehaviour {
 					jb.grimanager = this;
 					jb.levelmanager = _levelmanager;
 				}else if(code >= 5){
-					CageBlock cage = ((GameObject)Instantiate(CagePrefabs[code - 5], pos + new Vector3(code == 6 || code == 8 ? 1 : 0.5f, code == 7 || code == 8 ? 1 : 0.5f, 0), Quaternion.identity)).GetComponent<CageBlock>();
+					CageBlock cage = Instantiate(CagePrefabs[code - 5], pos + new Vector3(code == 6 || code == 8 ? 1 : 0.5f, code == 7 || code == 8 ? 1 : 0.5f, 0), Quaternion.identity).GetComponent<CageBlock>();
 					cage.grimanager = this;
 					cage.levelmanager = _levelmanager;
 					if(code == 5){
@@ -782,7 +782,7 @@ public partial class GridManager : MonoBehaviour {
 			case 4: _levelmanager.Jewel5Countdown--; break;
 			case 5: _levelmanager.Jewel6Countdown--; break;
 		}
-		GameObject fly = (GameObject)Instantiate(FlyToJewelPrefab, tile.GO.transform.position, Quaternion.identity);
+		GameObject fly = Instantiate(FlyToJewelPrefab, tile.GO.transform.position, Quaternion.identity);
 		fly.GetComponent<SpriteRenderer>().sprite = tile.GO.GetComponentInChildren<SpriteRenderer>().sprite;
 		for(int k = 0; k < _levelmanager.optionimage.Length; k++){
 			if(_levelmanager.optionimage[k].sprite == _levelmanager.allrequireimage[3 + tile.TileType]){
