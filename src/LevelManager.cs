@@ -191,59 +191,47 @@ public class LevelManager : MonoBehaviour
 		private void SetRequireText (int i, int posrequire)
 		{
 				if (i <= 2) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Clear " + totalrequireoption [i].ToString () + " this block";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				} else if (i <= 8) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Get  " + totalrequireoption [i].ToString () + "  this candy";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				} else if (i == 9) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Bring down  " + totalrequireoption [i].ToString () + "  this fruit";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				} else if (i == 10) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Solve  " + totalrequireoption [i].ToString () + "  puzzle";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				} else if (i == 11) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Clear  " + totalrequireoption [i].ToString () + "  this block";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				} else if (i == 12) {
-						var t = ShowRequireImage [posrequire];
 						var requireimage = allrequireimage [i];
 						ShowRequireImageFailed [posrequire].sprite = requireimage;
-						t.sprite = requireimage;
-						var t1 = ShowRequireTxt [posrequire];
+						ShowRequireImage [posrequire].sprite = requireimage;
 						var requiretext = "Break  " + totalrequireoption [i].ToString () + "  cage";
 						ShowRequireTxtFailed [posrequire].text = requiretext;
-						t1.text = requiretext;
+						ShowRequireTxt [posrequire].text = requiretext;
 				}
 		}
 

@@ -321,7 +321,6 @@ public class PlayerInput : MonoBehaviour
     }
     void HoldMove(Vector3 mouseposition)
     {
-        TileControl activeTile2 = activeTile.GetComponent<TileControl>();
         if (mouseposition.x <= activeTile.transform.position.x)
         {
             if (Mathf.Abs(mouseposition.y - activeTile.transform.position.y) < 0.5f)
