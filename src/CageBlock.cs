@@ -36,7 +36,7 @@ public class CageBlock : MonoBehaviour
         }
         ishited = false;
         _animator = GetComponent<Animator>();
-        SetNumBer(Rigid);
+        SetNumber(Rigid);
 
     }
     public void SetDataXY(int x, int y)
@@ -333,7 +333,7 @@ public class CageBlock : MonoBehaviour
                     }
                 }
                 //end
-                SetNumBer(Rigid - hit);
+                SetNumber(Rigid - hit);
             }
             else if (hit == Rigid)
             {
@@ -378,7 +378,7 @@ public class CageBlock : MonoBehaviour
             }
         }
     }
-    private void SetNumBer(int valuenumber)
+    private void SetNumber(int valuenumber)
     {
         if (valuenumber >= 10)
         {

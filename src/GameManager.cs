@@ -133,7 +133,7 @@ public class GameManager : MonoBehaviour
 	private int totalbonusScore;
 	public static bool addingscore; //dang trang thai cho phep cong diem hay ko
 	private float timeaddbonus = 0.02f;
-	private int iii = 1;
+	private int bonusseconds = 1;
 
 	//co lam thi reset map new game
 	public GameObject griManager;
@@ -212,7 +212,7 @@ public class GameManager : MonoBehaviour
 				completecurrentlevel = false;
 				isadding = true;
 				if (addingscore) {
-					if (time - iii > 0) {
+					if (time - bonusseconds > 0) {
 						if (!ButtonClick.offsound && !addingsound.isPlaying) {
 							addingsound.Play ();
 						}
@@ -220,10 +220,10 @@ public class GameManager : MonoBehaviour
 						timeaddbonus -= Time.deltaTime;
 						if (timeaddbonus <= 0) {
 							timeaddbonus = 0.02f;
-							iii += 1;
-							score_bonus.text = "+" + (iii * 10).ToString ();
-							minute_text.text = string.Format ("{0:D2}", (time - iii) / 60);
-							seconds_text.text = string.Format ("{0:D2}", time - iii - ((time - iii) / 60) * 60);
+							bonusseconds += 1;
+							score_bonus.text = "+" + (bonusseconds * 10).ToString ();
+							minute_text.text = string.Format ("{0:D2}", (time - bonusseconds) / 60);
+							seconds_text.text = string.Format ("{0:D2}", time - bonusseconds - ((time - bonusseconds) / 60) * 60);
 						}
 					} else {
 						if (!ButtonClick.offsound) {
@@ -354,7 +354,7 @@ public class GameManager : MonoBehaviour
 	 
 		startcheckmovedone = completecurrentlevel = false;
 		timeaddbonus = 0.02f;
-		iii = 1;
+		bonusseconds = 1;
 		score = Score + totalbonusScore * 10;
 		Score_temp = score;
 		Score_text.text = score.ToString ();

@@ -110,12 +110,12 @@ public class JsonParse : MonoBehaviour
        
 
         listdata.listjsondata.Sort((x, y) => y.prio.CompareTo(x.prio));
-        foreach (JsonData a in listdata.listjsondata)
+        foreach (JsonData game in listdata.listjsondata)
         {
-            if (IsAppInstalled(a.id))
+            if (IsAppInstalled(game.id))
                 continue;
-            package_name = a.id;
-            imageurl = a.pro_img;
+            package_name = game.id;
+            imageurl = game.pro_img;
             break;
         }
        
@@ -167,8 +167,8 @@ public class JsonParse : MonoBehaviour
 
 	bool IsAppInstalled(string bundleID)
 	{
-		AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+		AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+		AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 		AndroidJavaObject launchIntent = null;
 		try
