@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-// Issue 3: playing a level by taps (level 1: 20 moves, 10 jewels of type 0 required).
+// Playing a level by taps (level 1: 20 moves, 10 jewels of type 0 required).
 public class PlayTests
 {
     [Fact]

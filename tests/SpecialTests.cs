@@ -3,7 +3,7 @@ using Xunit;
 using static Play;
 using static GridManager.Special;
 
-// Issue 4: special tiles firing, the combos, the boosters, the hammer and the gift box (level 1).
+// Special tiles firing, the combos, the boosters, the hammer and the gift box (level 1).
 public class SpecialTests
 {
     // Makes the tile at x,y special, as a booster does (a colour tile is of type 10).
